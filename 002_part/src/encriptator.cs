@@ -1,0 +1,76 @@
+using UnityEngine;
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+
+public class encriptator {
+
+	private static string prm_key 	= "YOUR_32_CHAR_ENCRYPTION_KEY_HERE";
+	private static string prm_iv 	= "YOUR_32_CHAR_INITIAL_VECTOR_HERE";
+
+	public encriptator() { }
+
+	public static string  DecryptRJ256( string prm_text_to_decrypt )
+	{
+		var sEncryptedString = prm_text_to_decrypt;
+
+		var myRijndael = new RijndaelManaged
+		{
+			Padding   = PaddingMode.PKCS7,
+			Mode      = CipherMode.CBC,
+			KeySize   = 256,
+			BlockSize = 256
+		};
+
+		var key 		= Encoding.ASCII.GetBytes(prm_key);
+		var vector 		= Encoding.ASCII.GetBytes(prm_iv);
+		var decryptor 	= myRijndael.CreateDecryptor(key, vector);
+		var sEncrypted 	= Convert.FromBase64String(sEncryptedString);
+		var fromEncrypt = new byte[sEncrypted.Length];
+		var msDecrypt 	= new MemoryStream(sEncrypted);
+		var csDecrypt 	= new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
+
+		csDecrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
+
+		return Encoding.ASCII.GetString(fromEncrypt);
+	}
+
+	public static string EncryptRJ256(string prm_text_to_encrypt)
+	{
+		var sToEncrypt = prm_text_to_encrypt;
+
+		var myRijndael = new RijndaelManaged
+		{
+			Padding   = PaddingMode.PKCS7,
+			Mode      = CipherMode.CBC,
+			KeySize   = 256,
+			BlockSize = 256
+		};
+
+		var key 		= Encoding.ASCII.GetBytes(prm_key);
+		var vector 		= Encoding.ASCII.GetBytes(prm_iv);
+		var encryptor 	= myRijndael.CreateEncryptor(key, vector);
+		var msEncrypt 	= new MemoryStream();
+		var csEncrypt 	= new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
+		var toEncrypt 	= Encoding.ASCII.GetBytes(sToEncrypt);
+
+		csEncrypt.Write(toEncrypt, 0, toEncrypt.Length);
+		csEncrypt.FlushFinalBlock();
+
+		var encrypted = msEncrypt.ToArray();
+		return (Convert.ToBase64String(encrypted));
+	}
+
+	public static string GenerateKey() {
+		var csp = new RNGCryptoServiceProvider();
+		int byteLength = 24;
+		var byteArray = new byte[byteLength];
+
+		csp.GetNonZeroBytes(byteArray);
+
+		return (Convert.ToBase64String(byteArray));
+	}
+	
+}
