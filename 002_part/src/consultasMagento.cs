@@ -559,7 +559,7 @@ public class consultasMagento : MonoBehaviour{
 		}
 	}
 
-	IEnumerator rutinaMandarRetargeting(string _customer_id, string _product_id, string _origin)
+	public IEnumerator rutinaMandarRetargeting(string _customer_id, string _product_id, string _origin)
 	{
 		WWWForm form = new WWWForm ();
 		string _field = string.Empty;

@@ -32,9 +32,9 @@ public class encriptator {
 		var msDecrypt 	= new MemoryStream(sEncrypted);
 		var csDecrypt 	= new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
 
-		csDecrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
+		int leidos = csDecrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
 
-		return Encoding.ASCII.GetString(fromEncrypt);
+		return Encoding.ASCII.GetString(fromEncrypt, 0, leidos);
 	}
 
 	public static string EncryptRJ256(string prm_text_to_encrypt)

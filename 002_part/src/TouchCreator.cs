@@ -1,0 +1,5 @@
+/// <summary>
+/// A touch made by code; InputHelper keeps the last one.
+/// </summary>
+public class TouchCreator {
+}
