@@ -137,12 +137,14 @@ public class RSSCheck : MonoBehaviour
                     XmlNode titleNode = node.SelectSingleNode("title");
                     XmlNode imageNode = node.SelectSingleNode("enclosure");
                     XmlNode descriptionNodeCmf = node.SelectSingleNode("cmf_description");
+                    XmlNode linkNode = node.SelectSingleNode("link");
 
                     cFeed currentFeed = new cFeed();
                     // Each kept entry needs title and cmf_description children. If either is
                     // missing, a NullReferenceException ends the coroutine.
                     currentFeed.titulo = titleNode.InnerText;
-                    currentFeed.descripcion = descriptionNodeCmf.InnerText;
+                    currentFeed.descripcion = HtmlToPlainText(descriptionNodeCmf.InnerText);
+                    currentFeed.link = linkNode != null ? linkNode.InnerText : string.Empty;
 
                     // The image is optional. Without an enclosure url, imagen_url stays null and
                     // the image is hidden below.
@@ -197,9 +199,8 @@ public class RSSCheck : MonoBehaviour
 
                     feeds.Add(currentFeed);
 
-                    // The count is checked after adding, so maxFeeds + 1 items are listed; for
-                    // example, 12 gives 13.
-                    if (feeds.Count > maxFeeds)
+                    // The count is checked after adding, so at most maxFeeds items are listed.
+                    if (feeds.Count >= maxFeeds)
                         break;
                     
                 }

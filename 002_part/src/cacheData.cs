@@ -20,7 +20,7 @@ public class cacheData : MonoBehaviour
 	public int cacheByDays = 3;
 	private string usuario = "<usuario>";
 	private string contrasenya = "<contrasenya>";
-	private string urlBase = "http://203.0.113.10:8080/catalogo/";
+	public string urlBase = "http://203.0.113.10:8080/catalogo/";
 
 	void Start ()
 	{
@@ -28,6 +28,7 @@ public class cacheData : MonoBehaviour
 		if (!Directory.Exists (completeCacheDir)) {
 			Directory.CreateDirectory (completeCacheDir);
 		}
+		clearCache ();
 	}
 
 	void Awake ()

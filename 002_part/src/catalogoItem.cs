@@ -176,7 +176,7 @@ public class catalogoItem : MonoBehaviour
 		}
 		imageURLWWW.Dispose ();
 		descargando = false;
-
+		continuarOK ();
 	}
 
 	public Texture2D loadPNG (string file)

@@ -429,6 +429,7 @@ public class consultasMagento : MonoBehaviour{
 		try {
 			using (StreamWriter sw = new StreamWriter(request.GetRequestStream()))
 				sw.Write(ourPostData);
+			request.GetResponse().Close();
 		}
 		catch(WebException e)
 		{

@@ -335,8 +335,8 @@ public class gestionCatalogo : MonoBehaviour
 
 					// The distance is formatted from the digits of its string form, and the
 					// decimal part is cut off, not rounded. For example, 3.47 gives "3,4 Km".
-					// Under 1 the raw fraction digits are shown as metres: 0.25 gives "25 m". This
-					// relies on '.' being the decimal separator.
+					// Under 1 it is shown in whole metres: 0.25 gives "250 m". This relies on '.'
+					// being the decimal separator.
 					string[] distanceTokens = d.ToString().Split('.');
 					string s1 = distanceTokens[0];
 
@@ -348,7 +348,7 @@ public class gestionCatalogo : MonoBehaviour
 					if (s1.Equals("0"))
 					{
 						unidad = "m";
-						s = distanceTokens[1] + " " + unidad;
+						s = ((int)(d * 1000)) + " " + unidad;
 					}
 
 					producto.item.GetComponent<catalogoItem>().Precio.text = s;
@@ -570,10 +570,9 @@ public class gestionCatalogo : MonoBehaviour
 				adj.file_path = urlObjetivo;
 				adj.mime_type = string.Empty;
 				arrayadjuntos.Add(adj);
+				cont++;
 			}
 
-			// This link gets the same id as the website link above, because cont is not
-			// incremented between them.
 			if(!string.IsNullOrEmpty(source_url))
 			{
 				adjunto adj = new adjunto();

@@ -33,6 +33,7 @@ namespace UnityEngine
 			Motor.clonando = true;
 			GameObject copia = ((GameObject)(object)original).Clonar(mapa);
 			Motor.clonando = false;
+			copia.name = original.name + "(Clone)";
 			foreach (Object o in mapa.Values)
 			{
 				if (!(o is Component c))
