@@ -159,9 +159,9 @@ public class Escena
 		marco.AddComponent<RectUtil>();
 		gestionFichaProducto ficha = (menu.secciones[7] = Nuevo("ficha", app, false)).AddComponent<gestionFichaProducto>();
 		ficha.fondo = Imagen("fondo", ficha.gameObject, blanco);
-		ficha.nombre = Texto("nombre", ficha.gameObject);
-		ficha.descripcion = Texto("descripcion", ficha.gameObject);
-		ficha.categoria = Texto("categoria", ficha.gameObject);
+		ficha.nombre = Texto("nombreLugar", ficha.gameObject);
+		ficha.descripcion = Texto("descripcionLugar", ficha.gameObject);
+		ficha.categoria = Texto("categoriaLugar", ficha.gameObject);
 
 		app.SetActive(true);
 		return new Escena { raiz = app };

@@ -11,6 +11,7 @@ public class gestionFichaProducto : MonoBehaviour {
 	public Text descripcion;
 	public Text categoria;
 	public Image fondo;
+	public cProducto producto;
 
 	void Awake()
 	{
@@ -19,6 +20,7 @@ public class gestionFichaProducto : MonoBehaviour {
 
 	public void cargarDatosProducto(cProducto producto)
 	{
+		this.producto = producto;
 		nombre.text = producto.name;
 		descripcion.text = producto.short_description;
 		categoria.text = producto.category;
