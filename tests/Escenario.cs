@@ -20,6 +20,7 @@ public abstract class Escenario
 	{
 		Console.SetOut(TextWriter.Synchronized(salida));
 		escena = Escena.Construir(servidor.baseUrl);
+		escena.Correr(0);
 	}
 
 	static Servidor Iniciar()
