@@ -91,8 +91,8 @@ public class CuentaTests : Escenario
 	public void PosicionDelUsuarioLlegaAlServidor()
 	{
 		Teclear("pulsar sistema rutinaEnviarPosicionUsuario 7.25");
-		Hasta(() => servidor.posiciones.Any(p => p.Contains("\"speed\":\"7.25\"")));
-		string posicion = servidor.posiciones.Last(p => p.Contains("\"speed\":\"7.25\""));
+		Hasta(() => Servidor(s => s.posiciones.Any(p => p.Contains("\"speed\":\"7.25\""))));
+		string posicion = Servidor(s => s.posiciones.Last(p => p.Contains("\"speed\":\"7.25\"")));
 		Assert.Contains("\"location\":\"40.4168,-3.7038\"", posicion);
 		Assert.Contains("\"positiontime\":\"" + DateTime.UtcNow.ToString("yyyy-MM-dd"), posicion);
 	}
@@ -105,7 +105,7 @@ public class CuentaTests : Escenario
 		Registrar();
 		consultas.loginUsuario(login, "clave1", false, (t, id, ok) => { });
 		consultas.enviarFormularioUsuario(consultasMagento.usuarioId, "1", "2", "3", "ocio", "solo");
-		Assert.Contains("\"rangImprovise\":\"1\"", servidor.formularios.Last());
+		Assert.Contains("\"rangImprovise\":\"1\"", Servidor(s => s.formularios.Last()));
 		Assert.Contains("formulario de " + login, log);
 	}
 
@@ -113,7 +113,7 @@ public class CuentaTests : Escenario
 	public void RetargetingDevuelveLosRegistrosDelClienteOMenosUno()
 	{
 		consultas.StartCoroutine(consultas.rutinaMandarRetargeting(login, "p3", "App_Ofertas"));
-		Hasta(() => servidor.retargeting.Any(r => r[0] == login));
+		Hasta(() => Servidor(s => s.retargeting.Any(r => r[0] == login)));
 		string respuesta = null;
 		consultas.consultarRetargeting(login, r => respuesta = r);
 		Hasta(() => respuesta != null);

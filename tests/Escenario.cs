@@ -46,6 +46,13 @@ public abstract class Escenario
 		Assert.True(condicion(), "not reached in " + segundos + " s");
 	}
 
+	/// <summary>Reads what the server keeps, under the lock it works under.</summary>
+	protected T Servidor<T>(Func<Servidor, T> leer)
+	{
+		lock (servidor)
+			return leer(servidor);
+	}
+
 	protected void Teclear(params string[] lineas)
 	{
 		foreach (string linea in lineas)

@@ -56,8 +56,8 @@ public class ToquesTests : Escenario
 		Assert.Equal("Cocina de mercado.", En<Text>("descripcionLugar").text);
 		Assert.Equal(200, En<Image>("fondo").sprite.rect.width);
 		Assert.Contains("event poi/click poi/Restaurante La Plaza", En<GoogleAnalyticsV3>("sistema").hits);
-		Hasta(() => servidor.retargeting.Any(r => r[1] == "p2"));
-		Assert.Equal(new[] { "", "p2", "App_Ofertas" }, servidor.retargeting.Last(r => r[1] == "p2"));
+		Hasta(() => Servidor(s => s.retargeting.Any(r => r[1] == "p2")));
+		Assert.Equal(new[] { "", "p2", "App_Ofertas" }, Servidor(s => s.retargeting.Last(r => r[1] == "p2")));
 	}
 
 	[Fact]
