@@ -49,11 +49,7 @@ namespace UnityEngine
 
 		internal static void Registrar(MonoBehaviour mb) { scripts.Add(mb); }
 
-		internal static void Quitar(MonoBehaviour mb)
-		{
-			scripts.Remove(mb);
-			mb.destruido = true;
-		}
+		internal static void Quitar(MonoBehaviour mb) { scripts.Remove(mb); }
 
 		/// <summary>
 		/// Brings the scripts under raiz up to date after an activation change: Awake for each
@@ -120,7 +116,6 @@ namespace UnityEngine
 		{
 			scripts.Clear();
 			rutinas.Clear();
-			GameObject.todos.Clear();
 		}
 
 		static void Cada(string metodo)

@@ -11,16 +11,10 @@ namespace UnityEngine
 	public class Object
 	{
 		public string name;
-		internal bool destruido;
 
 		public static void Destroy(Object obj)
 		{
-			if (obj is GameObject go)
-				go.Destruir();
-			else if (obj is Component c && c.gameObject != null)
-				c.gameObject.componentes.Remove(c);
-			if (obj != null)
-				obj.destruido = true;
+			(obj as GameObject)?.Destruir();
 		}
 
 		/// <summary>
@@ -62,8 +56,6 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-
-		public void SendMessage(string metodo, object valor = null) { gameObject.SendMessage(metodo, valor); }
 
 		internal virtual Component Copiar() { return (Component)MemberwiseClone(); }
 	}
@@ -169,16 +161,14 @@ namespace UnityEngine
 
 	public class GameObject : Object
 	{
-		internal static List<GameObject> todos = new List<GameObject>();
 		internal List<Component> componentes = new List<Component>();
-		bool activo;
+		bool activo, destruido;
 
 		public GameObject(string name = "GameObject", bool activo = true)
 		{
 			this.name = name;
 			this.activo = activo;
 			componentes.Add(new RectTransform { gameObject = this });
-			todos.Add(this);
 		}
 
 		public Transform transform { get { return (Transform)componentes[0]; } }
@@ -220,11 +210,6 @@ namespace UnityEngine
 					lista.AddRange(hijo.gameObject.GetComponentsInChildren<T>(includeInactive));
 			}
 			return lista.ToArray();
-		}
-
-		public static GameObject Find(string nombre)
-		{
-			return todos.FirstOrDefault(g => g.name == nombre && g.activeInHierarchy);
 		}
 
 		/// <summary>
@@ -272,8 +257,6 @@ namespace UnityEngine
 			transform.SetParent(null);
 			foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>(true))
 				Motor.Quitar(mb);
-			foreach (GameObject g in GetComponentsInChildren<Transform>(true).Select(t => t.gameObject))
-				todos.Remove(g);
 		}
 	}
 }

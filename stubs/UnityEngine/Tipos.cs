@@ -72,7 +72,6 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public int fingerId;
-		public Vector2 position;
 	}
 
 	public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
@@ -102,7 +101,7 @@ namespace UnityEngine
 		public static void LogError(object mensaje) { Console.WriteLine("ERROR: " + mensaje); }
 	}
 
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, OSXDashboardPlayer, WindowsWebPlayer, WindowsEditor, IPhonePlayer, Android }
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, OSXWebPlayer, WindowsWebPlayer, WindowsEditor, IPhonePlayer, Android }
 
 	public static class Application
 	{
