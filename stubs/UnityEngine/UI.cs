@@ -53,26 +53,27 @@ namespace UnityEngine.UI
 		public string text = string.Empty;
 	}
 
-	public class Slider : MonoBehaviour
+	/// <summary>A control whose value raises onValueChanged when it is set.</summary>
+	public class Selectable<T> : MonoBehaviour
 	{
-		float valor;
-		public UnityEvent<float> onValueChanged = new UnityEvent<float>();
-		public float value
+		protected T valor;
+		public UnityEvent<T> onValueChanged = new UnityEvent<T>();
+
+		protected void Cambiar(T nuevo)
 		{
-			get { return valor; }
-			set { valor = value; onValueChanged.Invoke(value); }
+			valor = nuevo;
+			onValueChanged.Invoke(nuevo);
 		}
 	}
 
-	public class Toggle : MonoBehaviour
+	public class Slider : Selectable<float>
 	{
-		bool encendido;
-		public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
-		public bool isOn
-		{
-			get { return encendido; }
-			set { encendido = value; onValueChanged.Invoke(value); }
-		}
+		public float value { get { return valor; } set { Cambiar(value); } }
+	}
+
+	public class Toggle : Selectable<bool>
+	{
+		public bool isOn { get { return valor; } set { Cambiar(value); } }
 	}
 
 	/// <summary>A drag moves the content: velocity follows the pointer and onValueChanged is raised.</summary>
