@@ -45,7 +45,6 @@ namespace UnityEngine
 		static Dictionary<string, MethodInfo> metodos = new Dictionary<string, MethodInfo>();
 		internal static Stopwatch reloj = Stopwatch.StartNew();
 		internal static float ultimo, delta;
-		internal static bool clonando;
 
 		internal static void Registrar(MonoBehaviour mb) { scripts.Add(mb); }
 
@@ -57,8 +56,6 @@ namespace UnityEngine
 		/// </summary>
 		internal static void Refrescar(GameObject raiz)
 		{
-			if (clonando)
-				return;
 			MonoBehaviour[] lista = raiz.GetComponentsInChildren<MonoBehaviour>(true);
 			foreach (MonoBehaviour mb in lista)
 			{

@@ -24,9 +24,7 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			var mapa = new Dictionary<Object, Object>();
-			Motor.clonando = true;
 			GameObject copia = ((GameObject)(object)original).Clonar(mapa);
-			Motor.clonando = false;
 			copia.name = original.name + "(Clone)";
 			foreach (Object o in mapa.Values)
 			{
@@ -116,12 +114,18 @@ namespace UnityEngine
 
 		public void SetParent(Transform nuevo)
 		{
+			Colgar(nuevo);
+			Motor.Refrescar(gameObject);
+		}
+
+		/// <summary>Changes the parent without telling the scripts, for a copy still being built.</summary>
+		internal void Colgar(Transform nuevo)
+		{
 			if (padre != null)
 				padre.hijos.Remove(this);
 			padre = nuevo;
 			if (nuevo != null)
 				nuevo.hijos.Add(this);
-			Motor.Refrescar(gameObject);
 		}
 
 		public IEnumerator GetEnumerator() { return hijos.ToList().GetEnumerator(); }
@@ -246,7 +250,7 @@ namespace UnityEngine
 					Motor.Registrar(mb);
 			}
 			foreach (Transform hijo in transform)
-				hijo.gameObject.Clonar(mapa).transform.SetParent(copia.transform);
+				hijo.gameObject.Clonar(mapa).transform.Colgar(copia.transform);
 			return copia;
 		}
 
