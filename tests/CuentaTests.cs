@@ -19,7 +19,7 @@ public class CuentaTests : Escenario
 
 	void Registrar()
 	{
-		consultas.crearUsuario(login + "@example.com", "clave1", login, "Ana", "Ruiz", (a, b, c) => { });
+		consultas.crearUsuario(login + "@example.com", "cla\"ve1", login, "Ana", "Ruiz", (a, b, c) => { });
 	}
 
 	[Fact]
@@ -27,14 +27,14 @@ public class CuentaTests : Escenario
 	{
 		Teclear("pulsar menu mostrarSeccion 4");
 		Assert.False(En<Button>("botonCrearCuenta").interactable);
-		AbrirPanel(login + "@example.com", "clave1", "clave1");
+		AbrirPanel(login + "@example.com", "cla\"ve1", "cla\"ve1");
 		Assert.True(En<Button>("botonCrearCuenta").interactable);
 		Teclear("pulsar crearUsuario onCrearCuenta");
 		Assert.False(escena.Buscar("crearUsuario").activeSelf);
 		Assert.Equal("Cuenta creada", En<Text>("tituloDialogo").text);
-		Assert.Equal(new[] { "login", "usuario=" + login, "password=" + encriptator.EncryptRJ256("clave1") },
+		Assert.Equal(new[] { "login", "usuario=" + login, "password=" + encriptator.EncryptRJ256("cla\"ve1") },
 			File.ReadAllLines(Application.persistentDataPath + "/login.txt"));
-		Assert.Contains("screen crear usuario", En<GoogleAnalyticsV3>("sistema").hits);
+		Assert.Equal(new[] { "screen crear usuario", "event crear usuario/click crear cuenta/" }, En<GoogleAnalyticsV3>("sistema").hits);
 	}
 
 	[Fact]
@@ -62,6 +62,8 @@ public class CuentaTests : Escenario
 		escena.Correr(0);
 		En<gestionCrearUsuario>("crearUsuario").registrarConRedesSociales("sin-arroba", "1", login, "Ana", "Ruiz");
 		Assert.Contains("OK CrearUsuario", log);
+		Assert.Equal(new[] { "login", "usuario=" + login, "password=" + encriptator.EncryptRJ256("1") },
+			File.ReadAllLines(Application.persistentDataPath + "/login.txt"));
 		Teclear("pulsar menu mostrarSeccion 4", "pulsar crearUsuario onCompletarVerPolitica", "pulsar crearUsuario onCompletarRegistroZalmezo",
 			"pulsar crearUsuario onVolverLogin");
 		Assert.Contains("Application.OpenURL: http://www.privacy-policy.example/policy.html", log);
@@ -81,7 +83,7 @@ public class CuentaTests : Escenario
 		Assert.Equal("ERROR Code: 401", En<Text>("tituloDialogo").text);
 		Assert.Equal("Usuario o contraseña incorrectos", En<Text>("textoDialogo").text);
 
-		consultas.loginUsuario(login, "clave1", false, (t, id, ok) => respuesta = new[] { t, id, ok.ToString() });
+		consultas.loginUsuario(login, "cla\"ve1", false, (t, id, ok) => respuesta = new[] { t, id, ok.ToString() });
 		Assert.Equal(new[] { consultasMagento.tokenId, consultasMagento.usuarioId, "True" }, respuesta);
 		Assert.Equal(32, consultasMagento.tokenId.Length);
 		Assert.True(int.Parse(consultasMagento.usuarioId) > 0);
@@ -103,9 +105,10 @@ public class CuentaTests : Escenario
 		consultas.enviarFormularioUsuario("sin-login", "1", "2", "3", "ocio", "solo");
 		Assert.Contains("ERROR Code: 401", log);
 		Registrar();
-		consultas.loginUsuario(login, "clave1", false, (t, id, ok) => { });
+		consultas.loginUsuario(login, "cla\"ve1", false, (t, id, ok) => { });
 		consultas.enviarFormularioUsuario(consultasMagento.usuarioId, "1", "2", "3", "ocio", "solo");
 		Assert.Contains("\"rangImprovise\":\"1\"", Servidor(s => s.formularios.Last()));
+		Assert.Contains("\"travelReason\":[\"ocio\"]", Servidor(s => s.formularios.Last()));
 		Assert.Contains("formulario de " + login, log);
 	}
 

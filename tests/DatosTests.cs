@@ -15,6 +15,7 @@ public class DatosTests
 		string cifrado = encriptator.EncryptRJ256(texto);
 		Assert.NotEqual(texto, cifrado);
 		Assert.Equal(texto, encriptator.DecryptRJ256(cifrado));
+		Assert.Equal("contraseña", encriptator.DecryptRJ256(encriptator.EncryptRJ256("contraseña")));
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -37,6 +38,17 @@ public class ListasTests : Escenario
 		Assert.Equal(servidor.baseUrl + "pdf/verano.pdf", filas[0].pdfUrl);
 		Assert.Equal("64_0_folleto.png", filas[0].imageFilename);
 		Assert.Equal(64, filas[0].Imagen.sprite.rect.width);
+
+		// Scrolled out, then back in within the threshold: the stop is checked once it has passed.
+		RectTransform marco = filas[0].Imagen.GetComponent<RectTransform>();
+		marco.rect = new Rect(0, -5000, 100, 100);
+		escena.Correr(0.3f);
+		Teclear("pulsar folletos onScrollRectUpdate");
+		Assert.Null(filas[0].Imagen.sprite);
+		marco.rect = new Rect(0, 0, 100, 100);
+		Teclear("pulsar folletos onScrollRectUpdate");
+		escena.Correr(0.3f);
+		Assert.NotNull(filas[0].Imagen.sprite);
 	}
 
 	[Fact]
@@ -52,6 +64,17 @@ public class ListasTests : Escenario
 		Assert.Equal(new[] { 120f, 200 }, new[] { filas[0].Imagen.sprite.rect.width, filas[0].Imagen.sprite.rect.height });
 		Assert.True(filas[0].Imagen.GetComponent<AspectRatioSetter>().enabled);
 		Assert.False(filas[1].Imagen.GetComponent<AspectRatioSetter>().enabled);
+	}
+
+	[Fact]
+	public void FalloDelServidorDeLugaresQuitaLaCargaYAvisa()
+	{
+		consultasMagento.urlBaseMiddleWare = "http://127.0.0.1:1/";
+		Teclear("pulsar menu mostrarSeccion 2");
+		Assert.True(En<Image>("loading").enabled);
+		Hasta(() => escena.Buscar("dialogo").activeSelf);
+		Assert.Equal("No se han podido obtener los lugares cercanos. Inténtalo de nuevo.", En<Text>("textoDialogo").text);
+		Assert.False(En<Image>("loading").enabled);
 	}
 
 	[Fact]

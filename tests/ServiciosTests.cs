@@ -48,6 +48,10 @@ public class ServiciosTests : Escenario
 		Assert.True(copia.LoadImage(File.ReadAllBytes(cache.completeCacheDir + "/copia.png")));
 		Assert.Equal(200, copia.height);
 
+		listo = false;
+		cache.downloadImage(servidor.baseUrl + "img/no-existe.png", () => listo = true, 64, true);
+		Hasta(() => listo);
+
 		cache.clearAllCache();
 		Assert.Empty(Directory.GetFiles(cache.completeCacheDir));
 	}

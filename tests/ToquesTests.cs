@@ -21,7 +21,7 @@ public class ToquesTests : Escenario
 		Hasta(() => Filas<catalogoPdfItem>("folletos").Any());
 		Teclear("pulsar folleto(Clone)#1 mostarPdf");
 		var web = En<WebViewObject>("webview");
-		Assert.Equal("https://docs.google.com/gview?embedded=true&url=" + servidor.baseUrl + "pdf/verano.pdf", web.url);
+		Assert.Equal("https://docs.google.com/gview?embedded=true&url=" + System.Uri.EscapeDataString(servidor.baseUrl + "pdf/verano.pdf"), web.url);
 		Assert.Equal(new[] { 0, 220, 0, 100 }, web.margenes);
 		Assert.True(web.visible);
 		Assert.Equal("Cargando...", web.toasts.Last());

@@ -76,7 +76,7 @@ public class SimpleDictionary: ScriptableObject
 	/// </summary>
 	public virtual void Save(string fileName)
 	{
-		var sw = new StreamWriter(fileName);
+		using var sw = new StreamWriter(fileName);
 		var ss = new ArrayList();
 		for (var i = 0;i < keys.length;i++)
 		{

@@ -38,6 +38,7 @@ public class RSSCheck : MonoBehaviour
     /// </summary>
     private float umbralTimeReloadImages = 0.25f;
     private float currentTime;
+    private bool pendiente;
     // Use this for initialization
     void Start()
     {
@@ -50,15 +51,23 @@ public class RSSCheck : MonoBehaviour
 
     }
 
+    void Update()
+    {
+        if (pendiente)
+            onScrollRectUpdate();
+    }
+
     /// <summary>
     /// Builds sprites for items whose image touches the viewport and destroys the sprites of the
-    /// others, so only visible items hold sprites. Calls that arrive within the threshold do
-    /// nothing.
+    /// others, so only visible items hold sprites. A call that arrives within the threshold is
+    /// kept pending, and Update runs it once the threshold has passed.
     /// </summary>
     public void onScrollRectUpdate()
     {
+        pendiente = true;
         if (Time.time - currentTime > umbralTimeReloadImages)
         {
+            pendiente = false;
             foreach (cFeed c in feeds) 
             {
                 if (c.item.GetComponent<RssItem>().isImageInContainer(containerRect))
@@ -140,10 +149,9 @@ public class RSSCheck : MonoBehaviour
                     XmlNode linkNode = node.SelectSingleNode("link");
 
                     cFeed currentFeed = new cFeed();
-                    // Each kept entry needs title and cmf_description children. If either is
-                    // missing, a NullReferenceException ends the coroutine.
-                    currentFeed.titulo = titleNode.InnerText;
-                    currentFeed.descripcion = HtmlToPlainText(descriptionNodeCmf.InnerText);
+                    // A missing title or cmf_description child leaves that text empty.
+                    currentFeed.titulo = titleNode != null ? titleNode.InnerText : string.Empty;
+                    currentFeed.descripcion = descriptionNodeCmf != null ? HtmlToPlainText(descriptionNodeCmf.InnerText) : string.Empty;
                     currentFeed.link = linkNode != null ? linkNode.InnerText : string.Empty;
 
                     // The image is optional. Without an enclosure url, imagen_url stays null and

@@ -111,15 +111,17 @@ public class cacheData : MonoBehaviour
 
 	public bool downloadImage (string url, Action onFinalizar = null, int preferedWithSize = 0, bool guardar = true)
 	{
-		if (!descargando) {
-			this.onFinalizar = onFinalizar;
-			StartCoroutine (rutina_download_image (url, guardar, preferedWithSize));
-		}
+		StartCoroutine (rutina_download_image (url, guardar, preferedWithSize, onFinalizar));
 		return false;
 	}
 
-	private IEnumerator rutina_download_image (string url, bool guardar, int preferedWithSize)
+	private IEnumerator rutina_download_image (string url, bool guardar, int preferedWithSize, Action onFinalizar)
 	{
+		// One download at a time: a request made while another runs waits for it to end.
+		while (descargando) {
+			yield return new WaitForEndOfFrame ();
+		}
+		descargando = true;
 		bool continuar = false;
 		string url_resized = url;
 		if (preferedWithSize > 0) {
@@ -138,9 +140,8 @@ public class cacheData : MonoBehaviour
 		descargando = true;
 		yield return imageURLWWW;
 
-		lastScaledTexture = null;
-		if (imageURLWWW.error == null && imageURLWWW.texture != null) {
-			lastScaledTexture = imageURLWWW.texture;
+		lastScaledTexture = imageURLWWW.error == null ? imageURLWWW.texture : null;
+		if (lastScaledTexture != null) {
 			if (guardar) {
 				saveFile (imageURLWWW.bytes, getImageNameByUrl (url_resized));
 			}
@@ -203,6 +204,10 @@ public class cacheData : MonoBehaviour
 		yield return www;
 		if (www.error != null) {
 			Debug.Log (www.error);
+			// Without the resized copy the original image is downloaded.
+			if (onGetUrlImageSize != null) {
+				onGetUrlImageSize (url);
+			}
 		} else {
 			string respuesta = www.text;
 			if (onGetUrlImageSize != null) {
@@ -236,6 +241,9 @@ public class cacheData : MonoBehaviour
 				continuarOKF ();
 				Debug.Log (pathFile + "   Descargadoooo!");
 			}, true);
+			while (!continuarFile) {
+				yield return new WaitForEndOfFrame ();
+			}
 		}
 		yield return null;
 	}

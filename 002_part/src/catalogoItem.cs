@@ -107,7 +107,7 @@ public class catalogoItem : MonoBehaviour
 
 	private IEnumerator rutinaSoloDownloadImage (string path)
 	{
-		if (cacheData.instance.isFileInLocal (path)) {
+		if (cacheData.instance.isFileInLocal (cacheData.instance.getImageNameByUrl (path))) {
 
 		} else {
 			continuar = false;

@@ -60,6 +60,7 @@ public class catalogoPdfItem : MonoBehaviour {
 	{
 		if(Imagen.sprite!=null)
 		{
+			Destroy (Imagen.sprite.texture);
 			Destroy (Imagen.sprite);
 			// Nulled so that a repeated call skips the sprite already passed to Destroy.
 			Imagen.sprite = null;

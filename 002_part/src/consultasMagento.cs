@@ -143,9 +143,9 @@ public class consultasMagento : MonoBehaviour{
 		HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
 		request.ContentType = "application/json";
 		request.Method = "POST";
-		request.Timeout = 400;
+		request.Timeout = 10000;
 
-		string ourPostData = "{\"username\":\""+userLogin + "\",\"password\":\"" + userPassword + "\"} ";
+		string ourPostData = "{\"username\":"+MiniJSON.Json.Serialize(userLogin) + ",\"password\":" + MiniJSON.Json.Serialize(userPassword) + "} ";
 		Debug.Log ("ourPostData 2 username: "+userLogin);
 		try {
 			using (StreamWriter sw = new StreamWriter(request.GetRequestStream()))
@@ -200,6 +200,7 @@ public class consultasMagento : MonoBehaviour{
 				var respStream = resp.GetResponseStream();
 				var reader2 = new StreamReader(respStream, Encoding.UTF8);
 				string result2 = reader2.ReadToEnd ();
+				resp.Close();
 
 				Debug.Log ("ERROR Message: "+e.Message);
 
@@ -278,7 +279,7 @@ public class consultasMagento : MonoBehaviour{
 		request.ContentType = "application/json";
 		request.Method = "POST";
 
-		string ourPostData = 	"{\"login\":\""+nombreUsuario+"\",\"fistName\":\""+nombre+"\",\"lastName\":\""+apellidos+"\",\"password\":\""+userPassword+"\",\"email\":\""+userLogin+"\",\"langKey\":\"en\"} ";
+		string ourPostData = 	"{\"login\":"+MiniJSON.Json.Serialize(nombreUsuario)+",\"fistName\":"+MiniJSON.Json.Serialize(nombre)+",\"lastName\":"+MiniJSON.Json.Serialize(apellidos)+",\"password\":"+MiniJSON.Json.Serialize(userPassword)+",\"email\":"+MiniJSON.Json.Serialize(userLogin)+",\"langKey\":\"en\"} ";
 
 		Debug.Log ("ourPostData 1 login: "+nombreUsuario+" email: "+userLogin);
 		try {
@@ -314,6 +315,7 @@ public class consultasMagento : MonoBehaviour{
 				var respStream = resp.GetResponseStream();
 				var reader2 = new StreamReader(respStream, Encoding.UTF8);
 				result2 = reader2.ReadToEnd ();
+				resp.Close();
 			}
 
 
@@ -417,7 +419,7 @@ public class consultasMagento : MonoBehaviour{
 		HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(url);
 		request.ContentType = "application/json";
 		request.Method = "POST";
-		request.Timeout = 400;
+		request.Timeout = 10000;
 
 
 
@@ -433,6 +435,8 @@ public class consultasMagento : MonoBehaviour{
 		}
 		catch(WebException e)
 		{
+			if (e.Response != null)
+				e.Response.Close();
 			Debug.Log ("ERROR Message: "+e.Message);
 
 			int endpos;
@@ -529,6 +533,7 @@ public class consultasMagento : MonoBehaviour{
 				var respStream = resp.GetResponseStream();
 				var reader2 = new StreamReader(respStream, Encoding.UTF8);
 				result2 = reader2.ReadToEnd ();
+				resp.Close();
 			}
 
 			Debug.Log ("ERROR Message: "+e.Message);
@@ -664,7 +669,7 @@ public class consultasMagento : MonoBehaviour{
 		request.ContentType = "application/json";
 		request.Method = "POST";
 
-		string ourPostData = "{\"category\":{\"eventos\":0,\"idiomas\":0,\"lugares\":0,\"naturaleza\":0},\"id\":\""+id_usuario+"\",\"motivation\":{\"rangImprovise\":\""+rangImprovise+"\",\"rangShareInSocialNetworks\":\""+rangShareInSocialNetworks+"\",\"rangUnknownThings\":\""+rangUnknownThings+"\",\"travelReason\":[\"Prueba\"],\"travelType\":\""+travelType+"\"}} ";
+		string ourPostData = "{\"category\":{\"eventos\":0,\"idiomas\":0,\"lugares\":0,\"naturaleza\":0},\"id\":"+MiniJSON.Json.Serialize(id_usuario)+",\"motivation\":{\"rangImprovise\":"+MiniJSON.Json.Serialize(rangImprovise)+",\"rangShareInSocialNetworks\":"+MiniJSON.Json.Serialize(rangShareInSocialNetworks)+",\"rangUnknownThings\":"+MiniJSON.Json.Serialize(rangUnknownThings)+",\"travelReason\":["+MiniJSON.Json.Serialize(travelReason)+"],\"travelType\":"+MiniJSON.Json.Serialize(travelType)+"}} ";
 
 		Debug.Log ("Body:  "+ourPostData);
 
@@ -690,6 +695,8 @@ public class consultasMagento : MonoBehaviour{
 		}
 		catch(WebException e)
 		{
+			if (e.Response != null)
+				e.Response.Close();
 			Debug.Log ("ERROR Message: "+e.Message);
 
 			int endpos;

@@ -16,7 +16,7 @@ public class encriptator {
 	{
 		var sEncryptedString = prm_text_to_decrypt;
 
-		var myRijndael = new RijndaelManaged
+		using var myRijndael = new RijndaelManaged
 		{
 			Padding   = PaddingMode.PKCS7,
 			Mode      = CipherMode.CBC,
@@ -26,22 +26,22 @@ public class encriptator {
 
 		var key 		= Encoding.ASCII.GetBytes(prm_key);
 		var vector 		= Encoding.ASCII.GetBytes(prm_iv);
-		var decryptor 	= myRijndael.CreateDecryptor(key, vector);
+		using var decryptor 	= myRijndael.CreateDecryptor(key, vector);
 		var sEncrypted 	= Convert.FromBase64String(sEncryptedString);
 		var fromEncrypt = new byte[sEncrypted.Length];
-		var msDecrypt 	= new MemoryStream(sEncrypted);
-		var csDecrypt 	= new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
+		using var msDecrypt 	= new MemoryStream(sEncrypted);
+		using var csDecrypt 	= new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
 
 		int leidos = csDecrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
 
-		return Encoding.ASCII.GetString(fromEncrypt, 0, leidos);
+		return Encoding.UTF8.GetString(fromEncrypt, 0, leidos);
 	}
 
 	public static string EncryptRJ256(string prm_text_to_encrypt)
 	{
 		var sToEncrypt = prm_text_to_encrypt;
 
-		var myRijndael = new RijndaelManaged
+		using var myRijndael = new RijndaelManaged
 		{
 			Padding   = PaddingMode.PKCS7,
 			Mode      = CipherMode.CBC,
@@ -51,10 +51,10 @@ public class encriptator {
 
 		var key 		= Encoding.ASCII.GetBytes(prm_key);
 		var vector 		= Encoding.ASCII.GetBytes(prm_iv);
-		var encryptor 	= myRijndael.CreateEncryptor(key, vector);
-		var msEncrypt 	= new MemoryStream();
-		var csEncrypt 	= new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
-		var toEncrypt 	= Encoding.ASCII.GetBytes(sToEncrypt);
+		using var encryptor 	= myRijndael.CreateEncryptor(key, vector);
+		using var msEncrypt 	= new MemoryStream();
+		using var csEncrypt 	= new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
+		var toEncrypt 	= Encoding.UTF8.GetBytes(sToEncrypt);
 
 		csEncrypt.Write(toEncrypt, 0, toEncrypt.Length);
 		csEncrypt.FlushFinalBlock();

@@ -145,13 +145,16 @@ public class gestionCatalogo : MonoBehaviour
 	public void onRecibirListaCatalogo(string respuesta)
 	{
         // Responses shorter than 5 characters are treated as error codes. A number maps to
-        // ERROR_CATALOGO, and anything else is shown as "no results".
+        // ERROR_CATALOGO and is shown as an error, and anything else is shown as "no results".
         if (respuesta.Length < 5)
         {
+            gestionLoading.instance.hide();
             int errorID = 0;
             if (int.TryParse(respuesta, out errorID))
             {
                 Debug.Log(((ERROR_CATALOGO)errorID).ToString());
+                gestionMenu.instance.mostarMensaje(languages.getTextByID("noResults"),
+                    languages.getTextByID(ERROR_CATALOGO.ERROR_DESCONOCIDOS_OBTENIENDO_PRODUCTOS.ToString()), gestionMenu.instance.CloseErrorDialog);
             }
             else
             {

@@ -22,6 +22,7 @@ public class gestionCatalogoPdf : MonoBehaviour
 	private bool continuar = false;
 
 	private float currentTime = 0.0f;
+	private bool pendiente;
     private string urlPdfGoogle = "https://docs.google.com/gview?embedded=true&url=";
     public string url = "http://www.nu.nl/rss/Algemeen";
 
@@ -48,7 +49,8 @@ public class gestionCatalogoPdf : MonoBehaviour
 
 	void Update()
 	{
-	
+		if (pendiente)
+			onScrollRectUpdate();
 	}
 
     // Llamado cuando se detecta un cambio de coordenadas del scroll rect
@@ -57,9 +59,12 @@ public class gestionCatalogoPdf : MonoBehaviour
     {
         // Throttles the scroll callback: visibility is re-checked at most once every
         // umbralTimeReloadImages seconds (0.25 s here), so a fast scroll does not load and unload
-        // images on every frame.
+        // images on every frame. A call within that time is kept pending for Update, so the
+        // position where the scroll stops is checked too.
+        pendiente = true;
         if((Time.time-currentTime)> umbralTimeReloadImages)
         { 
+            pendiente = false;
 		    foreach (cCatalogo item in catalogos)
 		    {
                 if ( item.item.GetComponent<catalogoPdfItem>().isImageInContainer(containerRect) )
@@ -77,9 +82,8 @@ public class gestionCatalogoPdf : MonoBehaviour
         if(webview!=null)
         {
             webview.RectTarget = RectTarget;
-            // The PDF address is appended as it is, with no encoding, so a link that has its own
-            // query string becomes part of the viewer's query.
-            webview.showWebview(urlPdfGoogle+url);
+            // The PDF address is escaped, so a link that has its own query string stays whole.
+            webview.showWebview(urlPdfGoogle+System.Uri.EscapeDataString(url));
         }
     }
 
@@ -100,7 +104,7 @@ public class gestionCatalogoPdf : MonoBehaviour
 		WWW www = new WWW(url);
 		yield return www;
 
-		if (www.isDone)
+		if (www.isDone && www.error == null)
 		{
             // The colon in the "cmf:pdf" tag is replaced so the element can be found by the plain
             // name "cmf_pdf" without a namespace manager.

@@ -83,11 +83,13 @@ public class gestionCrearUsuario : MonoBehaviour
 
     /// <summary>
     /// Social login calls the service directly, without the email or password checks that
-    /// onCrearCuenta makes.
+    /// onCrearCuenta makes. The user name and password go into the form, which the login is saved
+    /// from.
     /// </summary>
     public void registrarConRedesSociales (string email, string password, string nombreusuario, string nombre, string apellidos)
     { 
-        
+        this.nombreusuario.text = nombreusuario;
+        this.password.text = password;
         consultasMagento.instance.crearUsuario(email, password, nombreusuario, nombre, apellidos, onValidarCrearUsuario);
         
     }
@@ -109,13 +111,12 @@ public class gestionCrearUsuario : MonoBehaviour
 			gestionLoading.instance.show();          
 			consultasMagento.instance.crearUsuario(usuario.text, password.text, nombreusuario.text, nombre.text, apellidos.text, onValidarCrearUsuario);
 		}
-		// This event is logged on every click, whether or not validation passed, and it carries
-		// the entered email as its label.
+		// This event is logged on every click, whether or not validation passed. The email is not
+		// sent to the analytics service.
 		analytics.instance.googleAnalytics.LogEvent(
 			new EventHitBuilder()
 			.SetEventCategory("crear usuario")
 			.SetEventAction("click crear cuenta")
-			.SetEventLabel(usuario.text)
 		);
 	}
 

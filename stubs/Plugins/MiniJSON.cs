@@ -1,5 +1,6 @@
 // Stand-in for the MiniJSON script: hands on to Newtonsoft.Json and gives back what MiniJSON gives,
-// Dictionary<string, object>, List<object>, string, long, double, bool or null.
+// Dictionary<string, object>, List<object>, string, long, double, bool or null; Serialize writes a
+// value as JSON text.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -20,6 +21,11 @@ namespace MiniJSON
 			{
 				return null;
 			}
+		}
+
+		public static string Serialize(object obj)
+		{
+			return JsonConvert.SerializeObject(obj);
 		}
 
 		static object Convertir(JToken t)
