@@ -12,7 +12,6 @@ public class cacheData : MonoBehaviour
 	public string completeCacheDir;
 	public Texture2D lastScaledTexture;
 	public bool descargando;
-	private Action onFinalizar;
 	private bool continuarFile;
 	private bool descargandoFile;
 	private Action onFinalizarFile;
@@ -137,7 +136,6 @@ public class cacheData : MonoBehaviour
 
 		WWW imageURLWWW = new WWW (url_resized);
 
-		descargando = true;
 		yield return imageURLWWW;
 
 		lastScaledTexture = imageURLWWW.error == null ? imageURLWWW.texture : null;
@@ -150,7 +148,6 @@ public class cacheData : MonoBehaviour
 		descargando = false;
 		if (onFinalizar != null) {
 			onFinalizar ();
-			onFinalizar = null;
 		}
 	}
 
