@@ -161,7 +161,7 @@ public class RSSCheck : MonoBehaviour
                         currentFeed.imagen_url = imageNode.Attributes["url"].Value;
                     }
 
-                    currentFeed.item = Instantiate(prefabNews) as GameObject;
+                    currentFeed.item = Instantiate(prefabNews);
                     currentFeed.item.transform.SetParent(contenedor.transform);
                     // Resets the scale after reparenting, because SetParent keeps world scale and
                     // would carry over the container's scale.

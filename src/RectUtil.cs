@@ -38,10 +38,8 @@ public class RectUtil : MonoBehaviour {
 
 		// The y value works out to Screen.height - yMax; for example, a height of 1920 and yMax of
 		// 1500 give y = 420.
-		Rect result = new Rect(
+		return new Rect(
 			xMin, Screen.height - yMin - (yMax-yMin), xMax - xMin, yMax - yMin);
-		
-		return result;
 	}
 
     /// <summary>

@@ -52,9 +52,7 @@ public class RssItem : MonoBehaviour {
                 cacheData.instance.loadPNG(imageFilename);
                 if(cacheData.instance.lastScaledTexture != null)
                 {
-                    Sprite imagenTemporalSprite = new Sprite();
-                    imagenTemporalSprite = Sprite.Create(cacheData.instance.lastScaledTexture, new Rect(0, 0, cacheData.instance.lastScaledTexture.width, cacheData.instance.lastScaledTexture.height), Vector2.zero);
-                    Imagen.sprite = imagenTemporalSprite;
+                    Imagen.sprite = Sprite.Create(cacheData.instance.lastScaledTexture, new Rect(0, 0, cacheData.instance.lastScaledTexture.width, cacheData.instance.lastScaledTexture.height), Vector2.zero);
                     cacheData.instance.lastScaledTexture = null;
                 }
             }

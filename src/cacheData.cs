@@ -163,16 +163,13 @@ public class cacheData : MonoBehaviour
 
 	private IEnumerator rutina_download_file (string url, bool guardar)
 	{
-		bool continuarFile = false;
-		string url_resized = url;
-
-		WWW fileURLWWW = new WWW (url_resized);
+		WWW fileURLWWW = new WWW (url);
 
 		descargandoFile = true;
 		yield return fileURLWWW;
 
 		if (fileURLWWW.error == null && guardar) {
-			saveFile (fileURLWWW.bytes, getImageNameByUrl (url_resized));
+			saveFile (fileURLWWW.bytes, getImageNameByUrl (url));
 		}
 		fileURLWWW.Dispose ();
 		descargandoFile = false;

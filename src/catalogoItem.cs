@@ -71,11 +71,8 @@ public class catalogoItem : MonoBehaviour
 		if (cacheData.instance.isFileInLocal (imageFilename)) {
 			lastScaledTexture = loadPNG (imageFilename);
 			if (lastScaledTexture != null) {
-				Sprite imagenCargada = new Sprite ();
-				imagenCargada = Sprite.Create (lastScaledTexture, new Rect (0, 0, lastScaledTexture.width, lastScaledTexture.height), Vector2.zero);
-				this.Imagen.sprite = imagenCargada;
+				this.Imagen.sprite = Sprite.Create (lastScaledTexture, new Rect (0, 0, lastScaledTexture.width, lastScaledTexture.height), Vector2.zero);
 				lastScaledTexture = null;
-				imagenCargada = null;
 				if (this.Imagen.sprite.rect.height > this.Imagen.sprite.rect.width) {
 					this.Imagen.GetComponent<AspectRatioSetter> ().enabled = true;
 				}
@@ -89,11 +86,8 @@ public class catalogoItem : MonoBehaviour
 			}
 			lastScaledTexture = loadPNG (imageFilename);
 			if (lastScaledTexture != null) {
-				Sprite imagenCargada = new Sprite ();
-				imagenCargada = Sprite.Create (lastScaledTexture, new Rect (0, 0, lastScaledTexture.width, lastScaledTexture.height), Vector2.zero);
-				this.Imagen.sprite = imagenCargada;
+				this.Imagen.sprite = Sprite.Create (lastScaledTexture, new Rect (0, 0, lastScaledTexture.width, lastScaledTexture.height), Vector2.zero);
 				lastScaledTexture = null;
-				imagenCargada = null;
 
 				if (this.Imagen.sprite.rect.height > this.Imagen.sprite.rect.width) {
 					this.Imagen.GetComponent<AspectRatioSetter> ().enabled = true;
@@ -159,10 +153,7 @@ public class catalogoItem : MonoBehaviour
 
 	private IEnumerator rutina_download_image (string url, bool guardar, int preferedWithSize)
 	{
-		bool continuar = false;
-		string url_resized = url;
-
-		WWW imageURLWWW = new WWW (url_resized);
+		WWW imageURLWWW = new WWW (url);
 		
 		descargando = true;
 		yield return imageURLWWW;
@@ -171,7 +162,7 @@ public class catalogoItem : MonoBehaviour
 			if (imageURLWWW.texture != null) {
 				
 				if (guardar)
-					cacheData.instance.saveFile (imageURLWWW.bytes, cacheData.instance.getImageNameByUrl (url_resized));
+					cacheData.instance.saveFile (imageURLWWW.bytes, cacheData.instance.getImageNameByUrl (url));
 			}
 		}
 		imageURLWWW.Dispose ();

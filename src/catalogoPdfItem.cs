@@ -45,9 +45,7 @@ public class catalogoPdfItem : MonoBehaviour {
 			cacheData.instance.loadPNG (imageFilename);
 			if (cacheData.instance.lastScaledTexture != null)
 			{
-				Sprite img = new Sprite();
-				img = Sprite.Create(cacheData.instance.lastScaledTexture, new Rect(0, 0, cacheData.instance.lastScaledTexture.width, cacheData.instance.lastScaledTexture.height), Vector2.zero);
-				Imagen.sprite = img;
+				Imagen.sprite = Sprite.Create(cacheData.instance.lastScaledTexture, new Rect(0, 0, cacheData.instance.lastScaledTexture.width, cacheData.instance.lastScaledTexture.height), Vector2.zero);
 				// Cleared so that a later load yielding no texture does not reuse this one. The
 				// null check above depends on this.
 				cacheData.instance.lastScaledTexture = null;

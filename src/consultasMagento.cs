@@ -206,8 +206,8 @@ public class consultasMagento : MonoBehaviour{
 
 				int endpos;
 				int startpos;
-				endpos 	= e.Message.ToString().IndexOf("(");
-				startpos = e.Message.ToString().IndexOf(")");
+				endpos 	= e.Message.IndexOf("(");
+				startpos = e.Message.IndexOf(")");
 
 				string start 	= e.Message.Substring(endpos+1,3);
 				string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));
@@ -323,8 +323,8 @@ public class consultasMagento : MonoBehaviour{
 
 			int endpos;
 			int startpos;
-			endpos 	= e.Message.ToString().IndexOf("(");
-			startpos = e.Message.ToString().IndexOf(")");
+			endpos 	= e.Message.IndexOf("(");
+			startpos = e.Message.IndexOf(")");
 
 			string start 	= e.Message.Substring(endpos+1,3);
 			string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));
@@ -441,8 +441,8 @@ public class consultasMagento : MonoBehaviour{
 
 			int endpos;
 			int startpos;
-			endpos 	= e.Message.ToString().IndexOf("(");
-			startpos = e.Message.ToString().IndexOf(")");
+			endpos 	= e.Message.IndexOf("(");
+			startpos = e.Message.IndexOf(")");
 
 			string start 	= e.Message.Substring(endpos+1,3);
 			string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));
@@ -540,8 +540,8 @@ public class consultasMagento : MonoBehaviour{
 
 			int endpos;
 			int startpos;
-			endpos 	= e.Message.ToString().IndexOf("(");
-			startpos = e.Message.ToString().IndexOf(")");
+			endpos 	= e.Message.IndexOf("(");
+			startpos = e.Message.IndexOf(")");
 
 			string start 	= e.Message.Substring(endpos+1,3);
 			string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));
@@ -568,8 +568,7 @@ public class consultasMagento : MonoBehaviour{
 	public IEnumerator rutinaMandarRetargeting(string _customer_id, string _product_id, string _origin)
 	{
 		WWWForm form = new WWWForm ();
-		string _field = string.Empty;
-		_field = _customer_id+separador+_product_id+separador+_origin;
+		string _field = _customer_id+separador+_product_id+separador+_origin;
 		form.AddField ("field", _field);
 
 		Dictionary<string,string> headers = form.headers;
@@ -701,8 +700,8 @@ public class consultasMagento : MonoBehaviour{
 
 			int endpos;
 			int startpos;
-			endpos 	= e.Message.ToString().IndexOf("(");
-			startpos = e.Message.ToString().IndexOf(")");
+			endpos 	= e.Message.IndexOf("(");
+			startpos = e.Message.IndexOf(")");
 
 			string start 	= e.Message.Substring(endpos+1,3);
 			string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));

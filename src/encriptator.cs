@@ -14,8 +14,6 @@ public class encriptator {
 
 	public static string  DecryptRJ256( string prm_text_to_decrypt )
 	{
-		var sEncryptedString = prm_text_to_decrypt;
-
 		using var myRijndael = new RijndaelManaged
 		{
 			Padding   = PaddingMode.PKCS7,
@@ -27,7 +25,7 @@ public class encriptator {
 		var key 		= Encoding.ASCII.GetBytes(prm_key);
 		var vector 		= Encoding.ASCII.GetBytes(prm_iv);
 		using var decryptor 	= myRijndael.CreateDecryptor(key, vector);
-		var sEncrypted 	= Convert.FromBase64String(sEncryptedString);
+		var sEncrypted 	= Convert.FromBase64String(prm_text_to_decrypt);
 		var fromEncrypt = new byte[sEncrypted.Length];
 		using var msDecrypt 	= new MemoryStream(sEncrypted);
 		using var csDecrypt 	= new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
@@ -39,8 +37,6 @@ public class encriptator {
 
 	public static string EncryptRJ256(string prm_text_to_encrypt)
 	{
-		var sToEncrypt = prm_text_to_encrypt;
-
 		using var myRijndael = new RijndaelManaged
 		{
 			Padding   = PaddingMode.PKCS7,
@@ -54,7 +50,7 @@ public class encriptator {
 		using var encryptor 	= myRijndael.CreateEncryptor(key, vector);
 		using var msEncrypt 	= new MemoryStream();
 		using var csEncrypt 	= new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
-		var toEncrypt 	= Encoding.UTF8.GetBytes(sToEncrypt);
+		var toEncrypt 	= Encoding.UTF8.GetBytes(prm_text_to_encrypt);
 
 		csEncrypt.Write(toEncrypt, 0, toEncrypt.Length);
 		csEncrypt.FlushFinalBlock();

@@ -325,7 +325,7 @@ public class gestionCatalogo : MonoBehaviour
 						lat,
 						lon);
 
-					producto.item = Instantiate(prefabItemCatalogo) as GameObject;
+					producto.item = Instantiate(prefabItemCatalogo);
 					producto.item.transform.SetParent(prefabItemCatalogo.transform.parent);
 					producto.item.transform.localScale = Vector3.one;
 					producto.item.SetActive(true);
@@ -355,7 +355,7 @@ public class gestionCatalogo : MonoBehaviour
 					}
 
 					producto.item.GetComponent<catalogoItem>().Precio.text = s;
-					(producto.item.GetComponent<catalogoItem>().iconoCat as TMPro.TMP_Text).SetText(producto.category);
+					producto.item.GetComponent<catalogoItem>().iconoCat.SetText(producto.category);
 					producto.item.GetComponent<catalogoItem>().producto = producto;
 
 					if (producto.url_thumbnail != null)
@@ -437,9 +437,7 @@ public class gestionCatalogo : MonoBehaviour
 		}
 		else 
 		{
-			var Json = MiniJSON.Json.Deserialize(respuesta);
-
-            IDictionary POI = Json as IDictionary;
+            IDictionary POI = MiniJSON.Json.Deserialize(respuesta) as IDictionary;
 
             string product_id = POI["_id"].ToString();
             string POI_type = POI["type"] as String;
@@ -599,10 +597,6 @@ public class gestionCatalogo : MonoBehaviour
 
 	public void cargarObjetivoFicha(cObjetivo objetivoEncontrado)
     {
-        string title = string.Empty;
-
-        string[] imagesFull = null;
-
         List<string> imagesFullList = new List<string>();
         foreach (adjunto adj in objetivoEncontrado.adjuntos)
         {
@@ -613,10 +607,7 @@ public class gestionCatalogo : MonoBehaviour
                 imagesFullList.Add(adj.file_path);
             }
         }
-        imagesFull = imagesFullList.ToArray();
-
-
-        string span = string.Empty;
+        string[] imagesFull = imagesFullList.ToArray();
 
         cProducto productoEncontrado = new cProducto(
             objetivoEncontrado.id,
@@ -630,7 +621,7 @@ public class gestionCatalogo : MonoBehaviour
             objetivoEncontrado.image,
             imagesFull,
             objetivoEncontrado.urlProducto,
-            span,
+            string.Empty,
             objetivoEncontrado.adjuntos,
             objetivoEncontrado.latitud,
             objetivoEncontrado.longitud);
