@@ -52,11 +52,11 @@ public class RectUtil : MonoBehaviour {
             Rect r = GetScreenRect(RectTarget);
             int _left   = (int)r.x;
             int _top    = (int)r.y;
-            int _botton = Screen.height -(_top + (int)r.height);
+            int _bottom = Screen.height -(_top + (int)r.height);
             int _right  = Screen.width - (_left + (int)r.width);
 
 
-            Debug.Log("_left"+_left+" _right"+_right+" _top "+_top+" _botton "+_botton );
+            Debug.Log("_left"+_left+" _right"+_right+" _top "+_top+" _bottom "+_bottom );
         }
     }
 }

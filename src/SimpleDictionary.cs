@@ -77,16 +77,16 @@ public class SimpleDictionary: ScriptableObject
 	public virtual void Save(string fileName)
 	{
 		using var sw = new StreamWriter(fileName);
-		var ss = new ArrayList();
+		var writtenSections = new ArrayList();
 		for (var i = 0;i < keys.length;i++)
 		{
 			var section = ((string) sections[i]);
-			if (ss.Contains(section))
+			if (writtenSections.Contains(section))
 			{
 				continue;
 			}
 
-			ss.Add(section);
+			writtenSections.Add(section);
 			sw.WriteLine(section);
 				
 			for (var n = i;n < keys.length;n++)

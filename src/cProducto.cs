@@ -22,7 +22,7 @@ public class cProducto {
 	/// so readers must null-check them. Location defaults to 0,0.
 	/// </summary>
 	public cProducto (string product_id, string sku, string name, string short_description, string description, string category, string cat_slug, 
-		string url_thumbnail = null, string url_small_image = null, string[] url_images= null, string url_product = null, string specs = null,
+		string url_thumbnail = null, string url_small_image = null, string[] url_images= null, string product_url = null, string specs = null,
 		adjunto[] adjuntos = null, float latitud = 0, float longitud = 0) {
 		this.product_id = product_id;
 		this.sku = sku;
@@ -34,8 +34,7 @@ public class cProducto {
 		this.url_thumbnail = url_thumbnail;
 		this.url_small_image = url_small_image;
 		this.url_images = url_images;
-		// The constructor's url_product parameter is stored in the product_url field.
-		this.product_url = url_product;
+		this.product_url = product_url;
 		this.specs = specs;
 		this.adjuntos = adjuntos;
 		this.latitud = latitud;

@@ -105,12 +105,12 @@ public class cWebWiew : MonoBehaviour
         goRect = RectUtil.GetScreenRect(RectTarget);
         int _left = (int)goRect.x;
         int _top = (int)goRect.y;
-        int _botton = Screen.height - (_top + (int)goRect.height);
+        int _bottom = Screen.height - (_top + (int)goRect.height);
         int _right = Screen.width - (_left + (int)goRect.width);
 
         if (webViewObject != null)
         {
-            webViewObject.SetMargins(_left, _top, _right, _botton);
+            webViewObject.SetMargins(_left, _top, _right, _bottom);
             webViewObject.SetVisibility(true);
             isVisible = true;
 
@@ -142,12 +142,12 @@ public class cWebWiew : MonoBehaviour
             goRect = RectUtil.GetScreenRect(RectTarget);
             int _left = (int)goRect.x;
             int _top = (int)goRect.y;
-            int _botton = Screen.height - (_top + (int)goRect.height);
+            int _bottom = Screen.height - (_top + (int)goRect.height);
             int _right = Screen.width - (_left + (int)goRect.width);
 
             if (webViewObject != null)
             {
-                webViewObject.SetMargins(_left, _top, _right, _botton);
+                webViewObject.SetMargins(_left, _top, _right, _bottom);
             }
         }
     }

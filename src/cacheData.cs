@@ -108,13 +108,13 @@ public class cacheData : MonoBehaviour
 		File.WriteAllBytes (completeCacheDir + "/" + file, bytes);
 	}
 
-	public bool downloadImage (string url, Action onFinalizar = null, int preferedWithSize = 0, bool guardar = true)
+	public bool downloadImage (string url, Action onFinalizar = null, int preferredWidth = 0, bool guardar = true)
 	{
-		StartCoroutine (rutina_download_image (url, guardar, preferedWithSize, onFinalizar));
+		StartCoroutine (rutina_download_image (url, guardar, preferredWidth, onFinalizar));
 		return false;
 	}
 
-	private IEnumerator rutina_download_image (string url, bool guardar, int preferedWithSize, Action onFinalizar)
+	private IEnumerator rutina_download_image (string url, bool guardar, int preferredWidth, Action onFinalizar)
 	{
 		// One download at a time: a request made while another runs waits for it to end.
 		while (descargando) {
@@ -123,8 +123,8 @@ public class cacheData : MonoBehaviour
 		descargando = true;
 		bool continuar = false;
 		string url_resized = url;
-		if (preferedWithSize > 0) {
-			getUrlImageSize (url, preferedWithSize, 0, (string _url_resized) => {
+		if (preferredWidth > 0) {
+			getUrlImageSize (url, preferredWidth, 0, (string _url_resized) => {
 				continuar = true;
 				url_resized = _url_resized;
 				Debug.Log ("Remote resized " + url_resized);

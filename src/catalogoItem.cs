@@ -130,14 +130,14 @@ public class catalogoItem : MonoBehaviour
 	public static Texture2D textureFromSprite (Sprite sprite)
 	{
 		if (sprite.rect.width != sprite.texture.width) {
-			Texture2D newText = new Texture2D ((int)sprite.rect.width, (int)sprite.rect.height);
+			Texture2D newTexture = new Texture2D ((int)sprite.rect.width, (int)sprite.rect.height);
 			Color[] newColors = sprite.texture.GetPixels ((int)sprite.textureRect.x, 
 				                    (int)sprite.textureRect.y, 
 				                    (int)sprite.textureRect.width, 
 				                    (int)sprite.textureRect.height);
-			newText.SetPixels (newColors);
-			newText.Apply ();
-			return newText;
+			newTexture.SetPixels (newColors);
+			newTexture.Apply ();
+			return newTexture;
 		} else
 			return sprite.texture;
 	}
@@ -151,7 +151,7 @@ public class catalogoItem : MonoBehaviour
 		return false;
 	}
 
-	private IEnumerator rutina_download_image (string url, bool guardar, int preferedWithSize)
+	private IEnumerator rutina_download_image (string url, bool guardar, int preferredWidth)
 	{
 		WWW imageURLWWW = new WWW (url);
 		

@@ -204,34 +204,34 @@ public class consultasMagento : MonoBehaviour{
 
 				Debug.Log ("ERROR Message: "+e.Message);
 
-				int endpos;
-				int startpos;
-				endpos 	= e.Message.IndexOf("(");
-				startpos = e.Message.IndexOf(")");
+				int posAbreParentesis;
+				int posCierraParentesis;
+				posAbreParentesis 	= e.Message.IndexOf("(");
+				posCierraParentesis = e.Message.IndexOf(")");
 
-				string start 	= e.Message.Substring(endpos+1,3);
-				string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));
-
-
+				string codigo 	= e.Message.Substring(posAbreParentesis+1,3);
+				string descripcion 		= e.Message.Substring(posCierraParentesis+1,e.Message.Length-(posCierraParentesis+1));
 
 
-				Debug.Log ("ERROR Code: "+start);
-				Debug.Log ("ERROR Descrip: "+end);
 
 
-				if (start.Equals("400"))
+				Debug.Log ("ERROR Code: "+codigo);
+				Debug.Log ("ERROR Descrip: "+descripcion);
+
+
+				if (codigo.Equals("400"))
 				{
 					Debug.Log ("ERROR DE FORMATO DE DATOS...");
-					gestionMenu.instance.mostarMensaje ("ERROR Code: "+start, end+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
+					gestionMenu.instance.mostarMensaje ("ERROR Code: "+codigo, descripcion+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
 				}
 
-				if (start.Equals("401"))
+				if (codigo.Equals("401"))
 				{
 					Debug.Log ("ERROR DE AUTENTIFICACION...Result: "+result2);
 
 					string errortxt = string.Empty;
 
-					if( end.Equals(" Unauthorized.")){
+					if( descripcion.Equals(" Unauthorized.")){
 						errortxt = languages.getTextByID("Unauthorized");
 					}
 						
@@ -242,14 +242,14 @@ public class consultasMagento : MonoBehaviour{
 					}
 
 						
-					gestionMenu.instance.mostarMensaje ("ERROR Code: "+start,errortxt, gestionMenu.instance.CloseErrorDialog);
+					gestionMenu.instance.mostarMensaje ("ERROR Code: "+codigo,errortxt, gestionMenu.instance.CloseErrorDialog);
 
 				}
 
-				if (start.Equals("500"))
+				if (codigo.Equals("500"))
 				{
 					Debug.Log ("ERROR INTERNO...Result: "+result2);
-					gestionMenu.instance.mostarMensaje ("ERROR Code: "+start, end+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
+					gestionMenu.instance.mostarMensaje ("ERROR Code: "+codigo, descripcion+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
 
 				}
 
@@ -321,36 +321,36 @@ public class consultasMagento : MonoBehaviour{
 
 			Debug.Log ("ERROR Message: "+e.Message);
 
-			int endpos;
-			int startpos;
-			endpos 	= e.Message.IndexOf("(");
-			startpos = e.Message.IndexOf(")");
+			int posAbreParentesis;
+			int posCierraParentesis;
+			posAbreParentesis 	= e.Message.IndexOf("(");
+			posCierraParentesis = e.Message.IndexOf(")");
 
-			string start 	= e.Message.Substring(endpos+1,3);
-			string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));
-
-
+			string codigo 	= e.Message.Substring(posAbreParentesis+1,3);
+			string descripcion 		= e.Message.Substring(posCierraParentesis+1,e.Message.Length-(posCierraParentesis+1));
 
 
-			Debug.Log ("ERROR Code: "+start);
-			Debug.Log ("ERROR Descrip: "+end);
 
 
-			if (start.Equals("400"))
+			Debug.Log ("ERROR Code: "+codigo);
+			Debug.Log ("ERROR Descrip: "+descripcion);
+
+
+			if (codigo.Equals("400"))
 			{
 				Debug.Log ("ERROR DE FORMATO DE DATOS...");
 
-				gestionMenu.instance.mostarMensaje ("ERROR Code: "+start, end+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
+				gestionMenu.instance.mostarMensaje ("ERROR Code: "+codigo, descripcion+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
 			}
 
-			if (start.Equals("401"))
+			if (codigo.Equals("401"))
 			{
 				Debug.Log ("ERROR DE AUTENTIFICACION...");
-				gestionMenu.instance.mostarMensaje ("ERROR Code: "+start, end+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
+				gestionMenu.instance.mostarMensaje ("ERROR Code: "+codigo, descripcion+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
 
 			}
 
-			_onCrearUsuario.Invoke( "-1", "-6", "ERROR Code: "+start+" Descrip: "+end );
+			_onCrearUsuario.Invoke( "-1", "-6", "ERROR Code: "+codigo+" Descrip: "+descripcion );
 
 
 		}
@@ -439,27 +439,27 @@ public class consultasMagento : MonoBehaviour{
 				e.Response.Close();
 			Debug.Log ("ERROR Message: "+e.Message);
 
-			int endpos;
-			int startpos;
-			endpos 	= e.Message.IndexOf("(");
-			startpos = e.Message.IndexOf(")");
+			int posAbreParentesis;
+			int posCierraParentesis;
+			posAbreParentesis 	= e.Message.IndexOf("(");
+			posCierraParentesis = e.Message.IndexOf(")");
 
-			string start 	= e.Message.Substring(endpos+1,3);
-			string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));
-
-
+			string codigo 	= e.Message.Substring(posAbreParentesis+1,3);
+			string descripcion 		= e.Message.Substring(posCierraParentesis+1,e.Message.Length-(posCierraParentesis+1));
 
 
-			Debug.Log ("ERROR Code: "+start);
-			Debug.Log ("ERROR Descrip: "+end);
 
 
-			if (start.Equals("400"))
+			Debug.Log ("ERROR Code: "+codigo);
+			Debug.Log ("ERROR Descrip: "+descripcion);
+
+
+			if (codigo.Equals("400"))
 			{
 				Debug.Log ("ERROR DE FORMATO DE DATOS...");
 			}
 
-			if (start.Equals("401"))
+			if (codigo.Equals("401"))
 			{
 				Debug.Log ("ERROR DE AUTENTIFICACION...");
 
@@ -538,29 +538,29 @@ public class consultasMagento : MonoBehaviour{
 
 			Debug.Log ("ERROR Message: "+e.Message);
 
-			int endpos;
-			int startpos;
-			endpos 	= e.Message.IndexOf("(");
-			startpos = e.Message.IndexOf(")");
+			int posAbreParentesis;
+			int posCierraParentesis;
+			posAbreParentesis 	= e.Message.IndexOf("(");
+			posCierraParentesis = e.Message.IndexOf(")");
 
-			string start 	= e.Message.Substring(endpos+1,3);
-			string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));
+			string codigo 	= e.Message.Substring(posAbreParentesis+1,3);
+			string descripcion 		= e.Message.Substring(posCierraParentesis+1,e.Message.Length-(posCierraParentesis+1));
 
 
-			Debug.Log ("ERROR Code: "+start);
-			Debug.Log ("ERROR Descrip: "+end);
+			Debug.Log ("ERROR Code: "+codigo);
+			Debug.Log ("ERROR Descrip: "+descripcion);
 
-			if (start.Equals("400"))
+			if (codigo.Equals("400"))
 			{
 				Debug.Log ("ERROR DE FORMATO DE DATOS...");
 
 			}
-			if (start.Equals("401"))
+			if (codigo.Equals("401"))
 			{
 				Debug.Log ("ERROR DE AUTENTIFICACION...");
 			}
 
-			gestionMenu.instance.mostarMensaje ("ERROR User Code: "+start, end+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
+			gestionMenu.instance.mostarMensaje ("ERROR User Code: "+codigo, descripcion+"\n"+result2, gestionMenu.instance.CloseErrorDialog);
 
 		}
 	}
@@ -698,28 +698,28 @@ public class consultasMagento : MonoBehaviour{
 				e.Response.Close();
 			Debug.Log ("ERROR Message: "+e.Message);
 
-			int endpos;
-			int startpos;
-			endpos 	= e.Message.IndexOf("(");
-			startpos = e.Message.IndexOf(")");
+			int posAbreParentesis;
+			int posCierraParentesis;
+			posAbreParentesis 	= e.Message.IndexOf("(");
+			posCierraParentesis = e.Message.IndexOf(")");
 
-			string start 	= e.Message.Substring(endpos+1,3);
-			string end 		= e.Message.Substring(startpos+1,e.Message.Length-(startpos+1));
-
-
+			string codigo 	= e.Message.Substring(posAbreParentesis+1,3);
+			string descripcion 		= e.Message.Substring(posCierraParentesis+1,e.Message.Length-(posCierraParentesis+1));
 
 
-			Debug.Log ("ERROR Code: "+start);
-			Debug.Log ("ERROR Descrip: "+end);
 
 
-			if (start.Equals("400"))
+			Debug.Log ("ERROR Code: "+codigo);
+			Debug.Log ("ERROR Descrip: "+descripcion);
+
+
+			if (codigo.Equals("400"))
 			{
 				Debug.Log ("ERROR DE FORMATO DE DATOS...");
 
 			}
 
-			if (start.Equals("401"))
+			if (codigo.Equals("401"))
 			{
 				Debug.Log ("ERROR DE AUTENTIFICACION...");
 

@@ -169,18 +169,18 @@ public class gestionCatalogo : MonoBehaviour
         }
         else
         {
-			List<object> Jray = MiniJSON.Json.Deserialize(respuesta) as List<object>;
+			List<object> listaPOIs = MiniJSON.Json.Deserialize(respuesta) as List<object>;
 
-			foreach (object POIs in Jray)
+			foreach (object elementoPOI in listaPOIs)
 			{
-			    IDictionary POI = POIs as IDictionary;
+			    IDictionary POI = elementoPOI as IDictionary;
 
 				string product_id = POI["_id"].ToString();
 
 				// Points already in the list are skipped by _id, so repeated queries only add new
 				// ones.
-				if (productos.Find(delegate(cProducto chumi)
-               				 { return chumi.product_id == product_id; }) != null)
+				if (productos.Find(delegate(cProducto existente)
+               				 { return existente.product_id == product_id; }) != null)
 				{
 					continue;
 				}
@@ -205,8 +205,8 @@ public class gestionCatalogo : MonoBehaviour
 					object itemKey = piKey.GetValue(item, null);
 					object itemValue = piValue.GetValue(item, null);
 
-					Dictionary<string, object> ss = itemValue as Dictionary<string, object>;
-					object oLogo = ss["source_logo"];
+					Dictionary<string, object> datosFuente = itemValue as Dictionary<string, object>;
+					object oLogo = datosFuente["source_logo"];
 					url_image = oLogo.ToString();
 				}
 
@@ -341,20 +341,20 @@ public class gestionCatalogo : MonoBehaviour
 					// Under 1 it is shown in whole metres: 0.25 gives "250 m". This relies on '.'
 					// being the decimal separator.
 					string[] distanceTokens = d.ToString().Split('.');
-					string s1 = distanceTokens[0];
+					string parteEntera = distanceTokens[0];
 
-					string s2 = string.Empty;
+					string parteDecimal = string.Empty;
 					if(distanceTokens.Length>1)
-						s2 = "," + distanceTokens[1].Substring(0, 1);
+						parteDecimal = "," + distanceTokens[1].Substring(0, 1);
 
-					string s = s1 + s2 + " " + unidad;
-					if (s1.Equals("0"))
+					string textoDistancia = parteEntera + parteDecimal + " " + unidad;
+					if (parteEntera.Equals("0"))
 					{
 						unidad = "m";
-						s = ((int)(d * 1000)) + " " + unidad;
+						textoDistancia = ((int)(d * 1000)) + " " + unidad;
 					}
 
-					producto.item.GetComponent<catalogoItem>().Precio.text = s;
+					producto.item.GetComponent<catalogoItem>().Precio.text = textoDistancia;
 					producto.item.GetComponent<catalogoItem>().iconoCat.SetText(producto.category);
 					producto.item.GetComponent<catalogoItem>().producto = producto;
 
@@ -381,7 +381,7 @@ public class gestionCatalogo : MonoBehaviour
 
 			// countProductos keeps the number of points in the response, not the number that
 			// passed the filter.
-			countProductos = Jray.Count;
+			countProductos = listaPOIs.Count;
 
 
 			StartCoroutine(delayScrollRectUpdate());
@@ -486,8 +486,8 @@ public class gestionCatalogo : MonoBehaviour
 				
                 // The detail response must have "categories" as a list whose first element is the
                 // dictionary of flags. An empty list throws here.
-                List<object> layout = (List<object>)POI["categories"];
-                IDictionary categors = layout[0] as IDictionary;
+                List<object> listaCategorias = (List<object>)POI["categories"];
+                IDictionary categors = listaCategorias[0] as IDictionary;
 
                 foreach (object itemKvp in categors)
                 {

@@ -128,11 +128,11 @@ public class gestionCatalogoPdf : MonoBehaviour
 
             catalogos.Clear();
           
-            foreach (XmlNode jItem in items)
+            foreach (XmlNode node in items)
             {
                 bool bFolleto = false;
                 bool bVigente = false;
-                XmlNodeList categorys = jItem.SelectNodes("category");
+                XmlNodeList categorys = node.SelectNodes("category");
                 foreach(XmlNode n in categorys)
                 {
                         // Only items tagged with both a "Folleto" and a "Vigente" category are
@@ -147,9 +147,9 @@ public class gestionCatalogoPdf : MonoBehaviour
                 if(bFolleto && bVigente)
                 {
 
-                    XmlNode titleNode = jItem.SelectSingleNode("title");
-                    XmlNode imageNode = jItem.SelectSingleNode("enclosure");
-                    XmlNode linkNode =  jItem.SelectSingleNode("cmf_pdf");
+                    XmlNode titleNode = node.SelectSingleNode("title");
+                    XmlNode imageNode = node.SelectSingleNode("enclosure");
+                    XmlNode linkNode =  node.SelectSingleNode("cmf_pdf");
 
                     cCatalogo catalogo = new cCatalogo();
                     catalogo.titulo = titleNode.InnerText;

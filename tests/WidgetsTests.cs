@@ -65,7 +65,7 @@ public class WidgetsTests : Escenario
 		Assert.DoesNotContain("_left", log);
 		Teclear("pulsar menu mostrarSeccion 6");
 		escena.Correr(0);
-		Assert.Contains("_left40 _right40 _top 420 _botton 300", log);
+		Assert.Contains("_left40 _right40 _top 420 _bottom 300", log);
 	}
 
 	[Fact]
